@@ -5,7 +5,6 @@ using Enterprise.Common.Helpers;
 using Enterprise.Configuration;
 using Enterprise.Configuration.Subsets.Updates;
 using Enterprise.Melnotec.Implementation;
-using Enterprise.Common.ExceptionHandling;
 using Enterprise.UpdaterPDK.AI.Interop;
 
 namespace Enterprise.Melnotec.Commands
@@ -84,7 +83,7 @@ namespace Enterprise.Melnotec.Commands
             {
                 return;
             }
-            ExceptionHandler.CriticalExceptionSafeHandle(() =>
+            ExceptionHandling.CriticalExceptionSafeHandle(() =>
             {
                 var reportFilePath = parameters.GetKeyValueOrEmpty("ra");
                 var reportFolder = Path.GetDirectoryName(reportFilePath);

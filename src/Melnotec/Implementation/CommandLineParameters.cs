@@ -118,6 +118,39 @@ namespace Enterprise.Melnotec.Implementation
         }
 
         /// <summary>
+        /// Checks that command line arguments contain exactly one key from the list.
+        /// </summary>
+        /// <param name="mutuallyExclusiveKeys">The keys of which exactly one is expected.</param>
+        public void CheckThatContainsOnlyOneFromMutuallyExclusiveKeys(params string[] mutuallyExclusiveKeys)
+        {
+            Guard.CheckTrue<ArgumentException>(
+                mutuallyExclusiveKeys.Count(Keys.ContainsKey) == 1,
+                () => new ArgumentException("Exactly one of the keys " + FormatKeys(mutuallyExclusiveKeys) + " shall be specified."));
+        }
+
+        /// <summary>
+        /// Checks that command line arguments contain at most one key from the list.
+        /// </summary>
+        /// <param name="mutuallyExclusiveKeys">The keys of which at most one is allowed.</param>
+        public void CheckDoesNotContainMutuallyExclusiveKeys(params string[] mutuallyExclusiveKeys)
+        {
+            Guard.CheckTrue<ArgumentException>(
+                mutuallyExclusiveKeys.Count(Keys.ContainsKey) <= 1,
+                () => new ArgumentException("The keys " + FormatKeys(mutuallyExclusiveKeys) + " are mutually exclusive."));
+        }
+
+        /// <summary>
+        /// Checks that command line arguments contain at most one item from the list, in any case.
+        /// </summary>
+        /// <param name="mutuallyExclusiveItems">The items of which at most one is allowed.</param>
+        public void CheckDoesNotContainMutuallyExclusiveItems(params string[] mutuallyExclusiveItems)
+        {
+            Guard.CheckTrue<ArgumentException>(
+                Items.Count(item => mutuallyExclusiveItems.Contains(item, StringComparer.OrdinalIgnoreCase)) <= 1,
+                () => new ArgumentException("The items " + FormatKeys(mutuallyExclusiveItems) + " are mutually exclusive."));
+        }
+
+        /// <summary>
         /// Returns a <see cref="System.String" /> that represents this instance.
         /// </summary>
         public override string ToString()

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Enterprise.Common;
-using Enterprise.Common.ExceptionHandling;
 using Enterprise.Common.Helpers;
 using Enterprise.Common.ProcessUtils;
 using Enterprise.Common.Threading;
@@ -57,7 +56,7 @@ namespace Enterprise.Melnotec.Implementation
 
                 foreach (var process in processes)
                 {
-                    ExceptionHandler.CriticalExceptionSafeHandle(
+                    ExceptionHandling.CriticalExceptionSafeHandle(
                         () =>
                         {
                             var result = CreateDumpByPid(process.Id, applicationDescription.Is32Bit);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Enterprise.Common;
-using Enterprise.Common.ExceptionHandling;
 using Enterprise.Common.Helpers;
 using Enterprise.Common.IO;
 
@@ -106,7 +105,7 @@ namespace Enterprise.Melnotec.Implementation
 
         private static bool DeleteFileOrIgnoreIfBlocked(string filePath)
         {
-            return ExceptionHandler.SafeHandleFileBlockedError(() =>
+            return ExceptionHandling.SafeHandleFileBlockedError(() =>
             {
                 DeleteFile(filePath);
                 return true;

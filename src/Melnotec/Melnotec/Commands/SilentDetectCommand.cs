@@ -14,7 +14,7 @@ namespace Enterprise.Melnotec.Commands
         private readonly IConfigurationManager _configurationManager;
 
         public SilentDetectCommand(IConfigurationManager configurationManager)
-            : base(needToCheckProdctState: false, needToLog: false)
+            : base()
         {
             _configurationManager = configurationManager;
         }

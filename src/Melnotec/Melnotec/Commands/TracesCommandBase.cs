@@ -17,7 +17,7 @@ namespace Enterprise.Melnotec.Commands
         private readonly int _logsRotationTimeoutInSeconds;
 
         protected TracesCommandBase(IConfigurationManager configurationManager, int logsRotationTimeoutInSeconds = 0)
-            : base(needToCheckProdctState: false, needToLog: false)
+            : base()
         {
             _configurationManager = configurationManager;
             _logsRotationTimeoutInSeconds = logsRotationTimeoutInSeconds;

@@ -28,7 +28,7 @@ namespace Enterprise.Melnotec.Commands
         }
 
         protected UpdateCommandBase()
-            : base(needToCheckProdctState: true, needToLog: false)
+            : base()
         {
         }
 

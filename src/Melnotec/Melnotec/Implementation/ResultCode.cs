@@ -34,6 +34,7 @@ namespace Enterprise.Melnotec.Implementation
 
         // Commands: All (?).
         InvalidSyntax = -2,
+        IllegalArguments = InvalidSyntax,
         Fail = -3,
 
         LicenseError = -4,
@@ -60,9 +61,11 @@ namespace Enterprise.Melnotec.Implementation
         ProcessCrash = -20,
 
         BreakOk = 240,
+        UserAbort = BreakOk,
 
         // We use this result code only if scanner cannot execute command because invalid scan results made product inconsistent.
         BreakFailed = 239,
+        CommandTimeout = BreakFailed,
 
         // This result code is only used to notify caller that command could not be executed because another facade instance is running.
         // In such case we just notify caller to retry later.

@@ -4,7 +4,7 @@ using Enterprise.Common;
 
 namespace Enterprise.Melnotec.Report
 {
-    public class FallbackModeReportWriter : IReportWriter
+    public class FallbackModeReportWriter : IReportWriter, System.IDisposable
     {
         private readonly ReportWriter _reportWriter;
 

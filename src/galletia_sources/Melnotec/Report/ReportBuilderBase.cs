@@ -65,6 +65,11 @@ namespace Enterprise.Melnotec.Report
             WriteSectionEnd();
         }
 
+        public bool IsDetected(ReportItem item)
+        {
+            return IsDetected(item.ScanResult);
+        }
+
         protected virtual bool IsDetectedByOtherTechnology(MelnotecResult scanResult)
         {
             return false;

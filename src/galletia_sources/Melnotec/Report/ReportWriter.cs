@@ -6,7 +6,7 @@ using Enterprise.Common.Aop;
 
 namespace Enterprise.Melnotec.Report
 {
-    public sealed class ReportWriter : IReportWriter
+    public sealed class ReportWriter : IReportWriter, IDisposable
     {
         private readonly TextWriter _textWriter;
 

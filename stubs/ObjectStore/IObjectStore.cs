@@ -1,0 +1,8 @@
+// Stand-in for IObjectStore of the maker's Enterprise.ObjectStore library.
+namespace Enterprise.ObjectStore
+{
+    public interface IObjectStore
+    {
+        IStoreObject StoreFile(string path);
+    }
+}
