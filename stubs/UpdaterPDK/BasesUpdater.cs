@@ -35,6 +35,11 @@ namespace Enterprise.UpdaterPDK
         private static UpdateResultCode UpdateFile(string sourcePath, string targetPath)
         {
             string[] lines;
+            if (!Directory.Exists(Path.GetDirectoryName(sourcePath)))
+            {
+                return UpdateResultCode.UpdateSourceUnavailable;
+            }
+
             try
             {
                 lines = File.ReadAllLines(sourcePath);

@@ -42,7 +42,8 @@ namespace Enterprise.Melnotec.Implementation
 
                 while (enumerator.MoveNext())
                 {
-                    if (enumerator.Current.StartsWith("/", StringComparison.OrdinalIgnoreCase))
+                    // A key has no other slash: an absolute path of this machine, like /tmp/file, is an item.
+                    if (enumerator.Current.StartsWith("/", StringComparison.OrdinalIgnoreCase) && enumerator.Current.IndexOf('/', 1) < 0)
                     {
                         var keyName = enumerator.Current.TrimStart('/').ToLowerInvariant();
                         if (flagKeys.Contains(keyName))
