@@ -3,13 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Enterprise.Common;
-using Enterprise.Common.Threading;
 using Enterprise.Melnotec;
 using Enterprise.Melnotec.Commands;
 using Enterprise.Melnotec.Implementation;
-using Enterprise.ObjectStore;
-using Enterprise.ScanEngine;
 using Xunit;
 
 namespace Melnotec.Tests
