@@ -19,7 +19,7 @@ namespace Melnotec.Tests
             }
         }
 
-        private static readonly DateTime Start = new DateTime(2026, 1, 2, 3, 4, 5);
+        private static readonly DateTime Start = new DateTime(2026, 1, 2, 15, 4, 5);
 
         private static string[] Fields(LinesWriter writer, int line)
         {
@@ -48,7 +48,7 @@ namespace Melnotec.Tests
             Write(builder, MelnotecResult.FatalError);
             builder.WriteScanningStatistics();
 
-            Assert.Equal(new[] { "2026-01-02 03:04:05", "object", "detected", "EICAR", "00:00:06", "av", "overtime" }, Fields(writer, 0));
+            Assert.Equal(new[] { "2026-01-02 15:04:05", "object", "detected", "EICAR", "00:00:06", "av", "overtime" }, Fields(writer, 0));
             Assert.Equal(new[] { "ok", "", "" }, new[] { Fields(writer, 1)[2], Fields(writer, 1)[3], Fields(writer, 1)[6] });
             Assert.Equal("password protected", Fields(writer, 2)[2]);
             Assert.Equal("processing error", Fields(writer, 3)[2]);

@@ -6,6 +6,8 @@ using System.Threading;
 using Enterprise.Melnotec;
 using Enterprise.Melnotec.Commands;
 using Enterprise.Melnotec.Implementation;
+using Enterprise.Melnotec.Implementation.Antiphishing;
+using Enterprise.ObjectStore;
 using Xunit;
 
 namespace Melnotec.Tests
@@ -66,6 +68,12 @@ namespace Melnotec.Tests
             Assert.Equal(new[] { "detected", "GTUBE" }, Line(written, gtube).Skip(2).Take(2));
             Assert.Contains("; Processed_objects: 3", written);
             Assert.Contains("; Total_detected: 2", written);
+
+            string current = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(_folder);
+            var relative = Product.Run("scan", "/av", "report", "/ra", "report/again.txt");
+            Directory.SetCurrentDirectory(current);
+            Assert.Contains("; Processed_objects: 1", relative.Output);
         }
 
         [Fact]
@@ -88,6 +96,7 @@ namespace Melnotec.Tests
             string webThreat = Mail("threat", "see " + Product.WebThreatUrl, "nothing");
 
             Assert.Equal(2, Product.Code("scan", "/ap", phishing));
+            Assert.Equal("text/plain", new AntiphishingScanningItem(phishing).GetAttachmentStreams(new MemoryObjectStore()).Single().ContentType);
             var run = Product.Run("scan", "/ap", webThreat);
             Assert.Equal(0, run.Code);
             Assert.Equal("undefined", Line(run.Output, webThreat)[2]);

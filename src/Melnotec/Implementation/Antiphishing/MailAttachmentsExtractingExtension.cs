@@ -24,11 +24,11 @@ namespace Enterprise.Melnotec.Implementation.Antiphishing
             switch (emt.ToLowerInvariant())
             {
                 case ".txt":
-                    return "text//plain";
+                    return "text/plain";
                 case ".jpg":
-                    return "image//jpeg";
+                    return "image/jpeg";
                 default:
-                    return "application//octet-stream";
+                    return "application/octet-stream";
             }
         }
     }

@@ -168,8 +168,8 @@ namespace Enterprise.Melnotec.Commands
             return commandLine.Items
                               .Concat(filesFromListFile)
                               .SelectMany(ExpandScanItem)
-                              .Except(new[] { reportFileToExclude },
-                                      StringComparer.OrdinalIgnoreCase)
+                              .Where(file => !StringComparer.OrdinalIgnoreCase.Equals(Path.GetFullPath(file),
+                                                                                      reportFileToExclude))
                               .ToArray();
         }
 

@@ -10,7 +10,7 @@ namespace Enterprise.Melnotec.Report
 {
     public abstract class ReportBuilderBase : IReportBuilder
     {
-        private const string DateFormat = "yyyy-MM-dd hh:mm:ss";
+        private const string DateFormat = "yyyy-MM-dd HH:mm:ss";
         private const string OvertimedMessage = "overtime";
 
         private readonly IReportWriter _reportWriter;
