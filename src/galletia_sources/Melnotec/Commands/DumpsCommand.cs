@@ -127,7 +127,7 @@ namespace Enterprise.Melnotec.Commands
 
         private static ResultCode CheckDumpsAvailability()
         {
-            return LogsFolderHelper.HasDumps() ? ResultCode.Ok : ResultCode.HasNoDumps;
+            return LogsFolderHelper.HasDumps() ? ResultCode.HasDumps : ResultCode.HasNoDumps;
         }
 
         private static ResultCode CopyDumpsTo(string destinationFolderPath)
@@ -161,7 +161,7 @@ namespace Enterprise.Melnotec.Commands
             catch (Exception exception)
             {
                 Console.WriteLine(exception);
-                return ResultCode.AllDetection;
+                return ResultCode.FilesHaveNotCopied;
             }
         }
 

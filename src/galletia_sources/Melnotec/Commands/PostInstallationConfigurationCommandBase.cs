@@ -35,7 +35,7 @@ namespace Enterprise.Melnotec.Commands
                 debuggingSettings.IsSafeScanModeEnabled = false;
                 debuggingSettings.IsAllComplianceCategoriesShouldBeUsed = true;
             });
-            return new MelnotecCommandResult(ResultCode.AllDetection);
+            return new MelnotecCommandResult(ResultCode.UpdateNeedReboot);
         }
     }
 }

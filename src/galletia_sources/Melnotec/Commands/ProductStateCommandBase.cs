@@ -12,7 +12,7 @@ namespace Enterprise.Melnotec.Commands
                                            { ProductStateOperationResult.Ok, ResultCode.Ok },
                                            { ProductStateOperationResult.Fail, ResultCode.Fail },
                                            { ProductStateOperationResult.ProductNotReady, ResultCode.ProductNotReady },
-                                           { ProductStateOperationResult.ComponentOff, ResultCode.HasNoDumps },
+                                           { ProductStateOperationResult.ComponentOff, ResultCode.ComponentOff },
                                            { ProductStateOperationResult.ProcessCrash, ResultCode.ProcessCrash }
                                        };
 

@@ -45,7 +45,7 @@ namespace Enterprise.Melnotec.Commands
         protected override MelnotecCommandResult InternalExecute(CommandLineParameters parameters)
         {
             string modifier = GetSingleItem(parameters);
-            switch (GetSingleItem(parameters))
+            switch (modifier)
             {
                 case OnKeyName:
                 case OffKeyName:
@@ -66,7 +66,7 @@ namespace Enterprise.Melnotec.Commands
             _configurationManager.Modify<IDebuggingSettings>(
                 debuggingSettings => debuggingSettings.IsSafeScanModeEnabled = safeScanEnabled);
 
-            return new MelnotecCommandResult(ResultCode.AllDetection);
+            return new MelnotecCommandResult(ResultCode.UpdateNeedReboot);
         }
 
         private MelnotecCommandResult GetSafeScanMode()

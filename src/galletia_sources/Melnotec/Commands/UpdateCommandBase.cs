@@ -20,7 +20,7 @@ namespace Enterprise.Melnotec.Commands
             var updateResultMapper = new OneToOneMapper<UpdateOperationResult, ResultCode>();
             updateResultMapper.Add(UpdateOperationResult.Ok, ResultCode.Ok);
             updateResultMapper.Add(UpdateOperationResult.NothingToUpdate, ResultCode.NothingToUpdate);
-            updateResultMapper.Add(UpdateOperationResult.RebootIsNeeded, ResultCode.AllDetection);
+            updateResultMapper.Add(UpdateOperationResult.RebootIsNeeded, ResultCode.UpdateNeedReboot);
             updateResultMapper.Add(UpdateOperationResult.LicensingError, ResultCode.LicenseError);
             updateResultMapper.Add(UpdateOperationResult.UpdateFailed, ResultCode.UpdateFailed);
             updateResultMapper.Add(UpdateOperationResult.BasesCorrupted, ResultCode.BasesCorrupted);

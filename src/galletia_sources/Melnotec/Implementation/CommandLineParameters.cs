@@ -106,16 +106,16 @@ namespace Enterprise.Melnotec.Implementation
         /// <returns>Nonnegative value associated with specified key.</returns>
         public int GetNonnegativeKeyValue(string keyName)
         {
-            int timeoutValue;
+            int keyValue;
 
             Guard.CheckTrue<ArgumentException>(
-                int.TryParse(GetKeyValueOrEmpty(keyName), out timeoutValue),
+                int.TryParse(GetKeyValueOrEmpty(keyName), out keyValue),
                 () => new ArgumentException("Value for " + keyName + " not specified or has wrong format."));
 
-            Guard.CheckTrue<ArgumentException>(timeoutValue >= 0,
+            Guard.CheckTrue<ArgumentException>(keyValue >= 0,
                 () => new ArgumentException(keyName + " value shall be nonnegative."));
 
-            return timeoutValue;
+            return keyValue;
         }
 
         /// <summary>

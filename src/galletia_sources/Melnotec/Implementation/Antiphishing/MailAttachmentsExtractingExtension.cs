@@ -20,8 +20,8 @@ namespace Enterprise.Melnotec.Implementation.Antiphishing
 
         private static string GetContentType(string filePath)
         {
-            var emt = Path.GetExtension(filePath) ?? string.Empty;
-            switch (emt.ToLowerInvariant())
+            var extension = Path.GetExtension(filePath) ?? string.Empty;
+            switch (extension.ToLowerInvariant())
             {
                 case ".txt":
                     return "text/plain";
