@@ -142,7 +142,7 @@ namespace Enterprise.Melnotec.Commands
         private static string[] GetItemsToBeScanned(CommandLineParameters commandLine,
                                                     string reportFileToExclude)
         {
-            if (!commandLine.Keys.ContainsKey("wmuf"))
+            if (!commandLine.Keys.ContainsKey(WmufKeyName))
             {
                 return GetFilesToBeScanned(commandLine, reportFileToExclude);
             }
@@ -175,9 +175,9 @@ namespace Enterprise.Melnotec.Commands
 
         private static string[] GetUrlsToBeScanned(CommandLineParameters commandLine)
         {
-            if (commandLine.Keys.ContainsKey("lst"))
+            if (commandLine.Keys.ContainsKey(ListKeyName))
             {
-                return File.ReadAllLines(commandLine.Keys["lst"]);
+                return File.ReadAllLines(commandLine.Keys[ListKeyName]);
             }
             return new[] { commandLine.Items.Single() };
         }
@@ -226,12 +226,9 @@ namespace Enterprise.Melnotec.Commands
 
         private static string[] ExpandScanItem(string item)
         {
-            var files = Directory.Exists(item)
-                            ? Directory.GetFiles(item, "*.*", SearchOption.AllDirectories)
-                            : TryGetFilesFromWildcard(item);
-
-
-            return files;
+            return Directory.Exists(item)
+                       ? Directory.GetFiles(item, "*.*", SearchOption.AllDirectories)
+                       : TryGetFilesFromWildcard(item);
         }
 
         private static string[] TryGetFilesFromWildcard(string wildcard)

@@ -29,14 +29,13 @@ namespace Enterprise.Melnotec.Implementation
             var timeoutingExecuter = new TimeoutingExecuter(new ThreadPooledJobExecuter(),
                                                             new CurrentTimeProvider());
 
-            var result = timeoutingExecuter.TryExecute(
+            return timeoutingExecuter.TryExecute(
                 () => CreateApplicationsDump(descriptions,
                                              () => createdDumpsCount++),
                 TimeSpan.FromMinutes(timeout),
                 () => createdDumpsCount > 0
                         ? new MelnotecCommandResult(ResultCode.Timeout)
                         : new MelnotecCommandResult(ResultCode.Fail));
-            return result;
         }
 
         private static MelnotecCommandResult CreateApplicationsDump(ApplicationDescription[] descriptions, Action onDumpCreated)

@@ -19,12 +19,12 @@ namespace Enterprise.Melnotec.Report
         {
             if (IsDetected(scanResult))
             {
-                return "detected";
+                return ScanResult.Detected;
             }
 
             if (IsDetectedByOtherTechnology(scanResult))
             {
-                return "undefined";
+                return ScanResult.Undefined;
             }
 
             return base.GetScanResult(scanResult);

@@ -21,7 +21,7 @@ namespace Enterprise.Melnotec.Report
 
         protected override string GetScanResult(MelnotecResult scanResult)
         {
-            return IsDetected(scanResult) ? "detected" : base.GetScanResult(scanResult);
+            return IsDetected(scanResult) ? ScanResult.Detected : base.GetScanResult(scanResult);
         }
     }
 }

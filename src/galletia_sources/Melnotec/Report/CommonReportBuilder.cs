@@ -31,11 +31,11 @@ namespace Enterprise.Melnotec.Report
             switch (scanResult)
             {
                 case MelnotecResult.ArchivePassword:
-                    return "password protected";
+                    return ScanResult.PasswordProtected;
                 case MelnotecResult.SpamDetected:
                 case MelnotecResult.RiskDetected:
                 case MelnotecResult.VirusDetected:
-                    return "detected";
+                    return ScanResult.Detected;
                 default:
                     break;
             }

@@ -80,13 +80,13 @@ namespace Enterprise.Melnotec.Report
             switch (scanResult)
             {
                 case MelnotecResult.OK:
-                    return "ok";
+                    return ScanResult.Ok;
                 case MelnotecResult.FatalError:
-                    return "processing error"; 
+                    return ScanResult.ProcessingError;
                 case MelnotecResult.ThreateningError:
-                    return "timeout";
+                    return ScanResult.Timeout;
                 case MelnotecResult.Interrupted:
-                    return "cancelled";
+                    return ScanResult.Cancelled;
                 default:
                     throw new InvalidEnumValueException(scanResult);
             }
