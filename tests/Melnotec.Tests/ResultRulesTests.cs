@@ -114,7 +114,7 @@ namespace Melnotec.Tests
             Assert.Equal("Hello", item.Subject);
             Assert.Equal("127.0.0.1", item.SessionClientAddress);
             Assert.Equal(new[] { Path.Combine(folder, "a.txt"), Path.Combine(folder, "b.jpg") }, item.Attachments);
-            Assert.Equal("firstsecond\n", item.Body);
+            Assert.Equal("first\nsecond\n", item.Body);
         }
 
         [Fact]
@@ -125,6 +125,8 @@ namespace Melnotec.Tests
             var exception = Assert.ThrowsAny<Exception>(() => new AntiphishingScanningItem(mail));
 
             Assert.Contains("property SessionClientAddress not found at line 2", exception.Message);
+            string shortMail = Product.WriteFile(Product.NewFolder(), "mail.txt", "Subject: Hello\n");
+            Assert.Contains("property SessionClientAddress not found at line 2", Assert.ThrowsAny<Exception>(() => new AntiphishingScanningItem(shortMail)).Message);
         }
     }
 }

@@ -115,7 +115,13 @@ namespace Enterprise.Melnotec.Commands
 
             var mail = new AntiphishingScanningItem(scanObject);
             IEnumerable<string> attachments = mail.GetAttachmentStreams(_objectStore)
-                .Select(attachment => new StreamReader(attachment.Stream.OpenRead()).ReadToEnd());
+                .Select(attachment =>
+                {
+                    using (var reader = new StreamReader(attachment.Stream.OpenRead()))
+                    {
+                        return reader.ReadToEnd();
+                    }
+                });
             return string.Join("\n", new[] { mail.Subject, mail.Body }.Concat(attachments));
         }
     }

@@ -21,7 +21,9 @@ namespace Enterprise.Melnotec.Implementation.Antiphishing
                 Subject = ReadProperty(streamReader, "Subject");
                 SessionClientAddress = ReadProperty(streamReader, "SessionClientAddress");
                 Attachments = ParseAttachments(ReadProperty(streamReader, "Attachments"));
-                Body = ReadProperty(streamReader, "Body") + streamReader.ReadToEnd();
+                var firstBodyLine = ReadProperty(streamReader, "Body");
+                var restOfBody = streamReader.ReadToEnd();
+                Body = restOfBody.Length == 0 ? firstBodyLine : firstBodyLine + "\n" + restOfBody;
             }
         }
 
@@ -38,7 +40,7 @@ namespace Enterprise.Melnotec.Implementation.Antiphishing
             _lineNumber ++;
             var line = streamReader.ReadLine();
             var prefix = propertyName + ":";
-            Guard.CheckTrue(line.StartsWith(prefix, true, CultureInfo.InvariantCulture), "property " + propertyName + " not found at line " + _lineNumber + " in file " + _itemPath);
+            Guard.CheckTrue(line != null && line.StartsWith(prefix, true, CultureInfo.InvariantCulture), "property " + propertyName + " not found at line " + _lineNumber + " in file " + _itemPath);
             return line.Substring(prefix.Length).Trim();
         }
 
